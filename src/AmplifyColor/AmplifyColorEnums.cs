@@ -1,0 +1,17 @@
+namespace AmplifyColor {
+    /// <summary>
+    /// Explicit integer values. Unity serializes enums as integers, so reordering would change
+    /// saved settings.
+    /// </summary>
+    public enum Quality {
+        Mobile = 0,
+        Standard = 1
+    }
+
+    public enum Tonemapping {
+        Disabled = 0,
+        Photographic = 1,
+        FilmicHable = 2,
+        FilmicACES = 3
+    }
+}

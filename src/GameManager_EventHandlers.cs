@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public partial class GameManager : MonoBehaviour
+{
+	public void UnlockPremFeatures()
+	{
+		DisableAds();
+		HideIfPremium.Instance.RefresAll();
+		
+		if(BikeSelectUpdater.Instance != null && BikeSelectUpdater.Instance.isActiveAndEnabled)
+		{
+			BikeSelectUpdater.Instance.UpdateScreen();
+		}
+	}
+}

@@ -1,0 +1,15 @@
+using System;
+using GoogleMobileAds.Api;
+
+namespace GoogleMobileAds.Common {
+    /// <summary>
+    /// Loads ads for a request and reports the results through these events.
+    /// </summary>
+    public interface IAdLoaderClient {
+        event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+
+        event EventHandler<CustomNativeEventArgs> OnCustomNativeTemplateAdLoaded;
+
+        void LoadAd(AdRequest request);
+    }
+}
