@@ -580,12 +580,13 @@ public partial class GameManager : MonoBehaviour
 			Vector3 CarVelocity = Vehicle.CarScript.SelfRigidbody.velocity;
 			Vector3 CarVelocityAngular = Vehicle.CarScript.SelfRigidbody.angularVelocity;
 			
-			Vector3 TrailerVelocity = Vehicle.TrailerControl.SelfRigidbody.velocity;
-			Vector3 TrailerVelocityAngular = Vehicle.TrailerControl.SelfRigidbody.angularVelocity;
+			bool HasTrailer = Vehicle.TrailerControl != null;
+			Vector3 TrailerVelocity = HasTrailer ? Vehicle.TrailerControl.SelfRigidbody.velocity : Vector3.zero;
+			Vector3 TrailerVelocityAngular = HasTrailer ? Vehicle.TrailerControl.SelfRigidbody.angularVelocity : Vector3.zero;
 
 			//Bit jank but this frame is being destroyed and overwritten fully within 1 frame. Hiding artifacts be like...!
 			Vehicle.CarScript.SelfRigidbody.isKinematic = true;
-			Vehicle.TrailerControl.SelfRigidbody.isKinematic = true;
+			if (HasTrailer) Vehicle.TrailerControl.SelfRigidbody.isKinematic = true;
 
 			Vector3 TargetPosition = Vehicle.CarScript.transform.position + MovementAmount;
 
@@ -606,10 +607,13 @@ public partial class GameManager : MonoBehaviour
 			Vehicle.CarScript.SelfRigidbody.angularVelocity = CarVelocityAngular;
 
 
-			Vehicle.TrailerControl.SelfRigidbody.position += MovementAmount;
-			Vehicle.TrailerControl.SelfRigidbody.isKinematic = false;
-			Vehicle.TrailerControl.SelfRigidbody.velocity = TrailerVelocity;
-			Vehicle.TrailerControl.SelfRigidbody.angularVelocity = TrailerVelocityAngular;
+			if (HasTrailer)
+			{
+				Vehicle.TrailerControl.SelfRigidbody.position += MovementAmount;
+				Vehicle.TrailerControl.SelfRigidbody.isKinematic = false;
+				Vehicle.TrailerControl.SelfRigidbody.velocity = TrailerVelocity;
+				Vehicle.TrailerControl.SelfRigidbody.angularVelocity = TrailerVelocityAngular;
+			}
 		}
 
 		CameraManager.Instance.SeamlessTeleport(MovementAmount);

@@ -130,6 +130,10 @@ public class MissionManager : MonoBehaviour
     
 	public void HideFinishPoints()
 	{
+		foreach (var finishPoint in MissionFinalPoints)
+		{
+			finishPoint.SetActive(false);
+		}
 	}
 
     internal int GetSpawnPointID(MissionSpawnPoint sp)

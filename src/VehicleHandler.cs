@@ -35,7 +35,28 @@ public class VehicleHandler : MonoBehaviour
 
 	private void Update()
 	{
-		
+		// Only the active truck takes the player's input: forward drives in the chosen gear, backward brakes.
+		if(VehicleManager.Instance.GetActiveVehicle().CarScript != this || SelfVehicleController == null)
+		{
+			return;
+		}
+
+		InputManager Controls = InputManager.Instance;
+		float Forward = Mathf.Clamp(Controls.GetAxis("Vertical_TouchInput") + Controls.GetAxis("Vertical"), -1f, 1f);
+		SelfVehicleController.throttleInput = VehicleManager.Instance.IsEngineOn ? Mathf.Max(Forward, 0f) * (VehicleManager.Instance.Gear ? 1f : -1f) : 0f;
+		SelfVehicleController.brakeInput = Mathf.Max(-Forward, 0f);
+		SelfVehicleController.steerInput = Mathf.Clamp(Controls.GetAxis("Horizontal_TouchInput") + Controls.GetAxis("Horizontal") + Controls.GetAxis("Acceleration"), -1f, 1f);
+
+		// Past the map's edge the truck comes back in on the other side.
+		Vector3 FromCentre = transform.position - GameManager.Instance.MapObjects[GameManager.Instance.ActiveMapID].transform.position;
+		if(Mathf.Abs(FromCentre.x) > MapSize / 2f)
+		{
+			GameManager.Instance.SeamlessTeleport(new Vector3(-Mathf.Sign(FromCentre.x) * MapSize, 0f, 0f));
+		}
+		else if(Mathf.Abs(FromCentre.z) > MapSize / 2f)
+		{
+			GameManager.Instance.SeamlessTeleport(new Vector3(0f, 0f, -Mathf.Sign(FromCentre.z) * MapSize));
+		}
 	}
 
 	public bool IsTrailerUnbreakable { get; set; }

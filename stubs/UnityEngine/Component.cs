@@ -1,0 +1,86 @@
+// Stand-in for the Unity engine's Component, Behaviour, MonoBehaviour and coroutine types (plain, not the engine).
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Component : Object
+	{
+		internal GameObject go;
+
+		public GameObject gameObject => go;
+		public Transform transform => go.transform;
+		public override string name { get => go.name; set => go.name = value; }
+		public string tag { get => go.tag; set => go.tag = value; }
+		public bool CompareTag(string t) => go.CompareTag(t);
+		public T GetComponent<T>() => go.GetComponent<T>();
+		public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
+	}
+
+	public class Behaviour : Component
+	{
+		internal bool enabledFlag = true;
+
+		public bool enabled
+		{
+			get => enabledFlag;
+			set
+			{
+				if (enabledFlag == value)
+					return;
+				enabledFlag = value;
+				EngineHost.EnabledChanged(this);
+			}
+		}
+		public bool isActiveAndEnabled => enabledFlag && go.activeInHierarchy;
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		internal bool awoken, enableCalled, started;
+
+		public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);
+		public void StopCoroutine(IEnumerator routine) => EngineHost.StopCoroutines(this, c => ReferenceEquals(c.root, routine));
+		public void StopCoroutine(Coroutine routine) => EngineHost.StopCoroutines(this, c => c == routine);
+		public void StopCoroutine(string methodName) => EngineHost.StopCoroutines(this, c => c.MethodName == methodName);
+		public static void print(object message) => Debug.Log(message);
+	}
+
+	public class YieldInstruction { }
+
+	public sealed class Coroutine : YieldInstruction
+	{
+		internal MonoBehaviour owner;
+		internal IEnumerator root;
+		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		internal int wait, frame;
+		internal double until;
+		internal bool done;
+		internal List<Coroutine> waiters;
+
+		// The iterator class of "IEnumerator Name()" is named "<Name>d__N".
+		internal string MethodName
+		{
+			get
+			{
+				string n = root.GetType().Name;
+				int a = n.IndexOf('<'), b = n.IndexOf('>');
+				return a >= 0 && b > a ? n.Substring(a + 1, b - a - 1) : n;
+			}
+		}
+	}
+
+	public sealed class WaitForSeconds : YieldInstruction
+	{
+		internal float seconds;
+		public WaitForSeconds(float seconds) { this.seconds = seconds; }
+	}
+
+	public class WaitForSecondsRealtime : YieldInstruction
+	{
+		public float waitTime { get; set; }
+		public WaitForSecondsRealtime(float time) { waitTime = time; }
+	}
+
+	public sealed class WaitForEndOfFrame : YieldInstruction { }
+}
