@@ -11,7 +11,7 @@ public abstract class GameTest
 
 	protected GameTest()
 	{
-		PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "truckgame-test-prefs.json");
+		PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "truckgame-prefs-" + System.Environment.ProcessId + ".json");
 		File.Delete(PlayerPrefs.FilePath);
 		Start();
 	}
