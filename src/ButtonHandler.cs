@@ -134,7 +134,7 @@ public class ButtonHandler : MonoBehaviour {
 				break;
 
 			// Wail, Yelp and Off each rewrite ButtonActionType to the action the next press will
-			// run: Wail -> Yelp -> Off -> Stinger. The button's own action field is the cycle
+			// run: Wail -> Yelp -> Off -> Wail. The button's own action field is the cycle
 			// state, so renaming or reordering a step changes what later presses do.
 			case ButtonType.ToggleSirenWail:
 				if (VehicleManager.Instance.HasActiveVehicleGotSiren()) {
@@ -170,7 +170,7 @@ public class ButtonHandler : MonoBehaviour {
 			case ButtonType.ToggleSirenOff:
 				if (VehicleManager.Instance.HasActiveVehicleGotSiren()) {
 					VehicleManager.Instance.ChangeSirenType(VehicleManager.SirenTypes.None);
-					this.ButtonActionType = ButtonType.ToggleSirenStinger;
+					this.ButtonActionType = ButtonType.ToggleSirenWail;
 				}
 				else {
 					VehicleManager.Instance.ChangeSirenType(VehicleManager.SirenTypes.None);
