@@ -22,6 +22,12 @@ public class BikeSelectUpdater : MonoBehaviour
 		}
 	}
 
+	// A truck bought here counts as unlocked once the screen closes
+	void OnDisable()
+	{
+		VehicleManager.Instance.LoadPrevBikes();
+	}
+
 	public void UpdateScreen()
 	{
 		VehicleManager.Instance.LoadPrevBikes();
