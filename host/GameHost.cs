@@ -199,6 +199,10 @@ public class GameHost
 			bool Hitched = Truck.TrailerContainer == T && Truck.CarScript.SelfJoint != null;
 			Output.Add("trailer: " + T.name.Replace("(Clone)", "") + " at " + F(T.transform.position) + (Hitched ? " hitched" : ""));
 		}
+		foreach (Rigidbody C in EngineHost.Active<Rigidbody>().Where(C => C.name == "Cargo(Clone)"))
+		{
+			Output.Add("cargo at " + F(C.position));
+		}
 		foreach (StoredMinimapObjectData M in MinimapManager.Instance.MinimapData.Where(M => M.MinimapObjectActive && M.MinimapObject.activeInHierarchy))
 		{
 			UISprite S = M.MinimapObject.GetComponent<UISprite>();

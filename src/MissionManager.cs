@@ -192,6 +192,7 @@ public class MissionManager : MonoBehaviour
 			}
 			CanTakeMission = true;
 			CurrentMission.FinishPoint.SetActive(false);
+            CurrentMission.SetNullTrailerOnSP();
             CurrentMission = null;
 			GenerateMissions();
             ShowDepotPoints(true);
