@@ -211,9 +211,9 @@ public class GameHost
 		{
 			Output.Add("underwater overlay shown");
 		}
-		typeof(UnityStandardAssets.ImageEffects.Vortex).GetMethod("OnRenderImage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(Scene.Vortex, new object[] { null, null });
 		Output.Add("vortex: angle " + F(UnityStandardAssets.ImageEffects.ImageEffects.LastAngle) + " centre (" + F(UnityStandardAssets.ImageEffects.ImageEffects.LastCenter.x) + ", " + F(UnityStandardAssets.ImageEffects.ImageEffects.LastCenter.y) + ")");
-		Output.Add("crate: " + (Scene.Crate.OriginalObject.activeSelf ? "whole" : "smashed") + ", explosion " + (GameObject.Find("Explosion").GetComponent<ParticleSystem>().isPlaying ? "playing" : "idle"));
+		ParticleSystem Explosion = GameObject.Find("Explosion").GetComponent<ParticleSystem>();
+		Output.Add("crate: " + (Scene.Crate.OriginalObject.activeSelf ? "whole" : "smashed") + ", explosion " + (Explosion.isPlaying ? "played " + F(Explosion.time) + " s ago" : "idle"));
 		Output.Add("heading car: heading " + F(Scene.Heading.transform.eulerAngles.y) + " of " + F(Scene.Heading.heading) + ", roof sign rotation " + F(Scene.Upright.eulerAngles));
 	}
 }

@@ -43,6 +43,20 @@ public class BoundButton : MonoBehaviour
 	}
 }
 
+// EVP's input component for a car without a player: sets its inputs each physics step, before scripts
+// added after it (FollowHeading) add their steering.
+public class CarInput : MonoBehaviour
+{
+	public float Throttle;
+
+	private void FixedUpdate()
+	{
+		EVP.VehicleController Car = GetComponent<EVP.VehicleController>();
+		Car.throttleInput = Throttle;
+		Car.steerInput = 0f;
+	}
+}
+
 public static class SceneBuilder
 {
 	public const float MapSize = 1200f;
@@ -212,6 +226,7 @@ public static class SceneBuilder
 		GameObject Tile = Make("CrossPromotionTile", Menu.transform);
 		IAS_Handler TileHandler = Tile.AddComponent<IAS_Handler>();
 		TileHandler.AdUrl = "https://play.google.com/store/apps/details?id=com.example.othergame";
+		TileHandler.AdTexture = new Texture();
 		Menu.Buttons.Add(new ScreenButtons { IASTexture = Tile.AddComponent<UITexture>(), IASHandler = TileHandler });
 		Menu.Buttons[4].ButtonEvent.gameObject.AddComponent<HideIfPremium>();
 		Make("PremiumBadge", UI).AddComponent<HideIfPremium>();
@@ -231,6 +246,7 @@ public static class SceneBuilder
 		UIWidget AdWidget = Ad.AddComponent<UIWidget>();
 		AdWidget.leftAnchor.absolute = 60;
 		AdWidget.topAnchor.absolute = -60;
+		AdWidget.leftAnchor.target = AdWidget.topAnchor.target = Pause.transform;
 		Ad.AddComponent<DisplaySquareGoogleBannerSelfPos>();
 
 		// The truck screen.
@@ -449,10 +465,10 @@ public static class SceneBuilder
 
 		GameObject Crate = Make("Crate", World, new Vector3(-20f, 0f, 250f));
 		Body(Crate, 50f, false);
-		Box(Crate, new Vector3(1.5f, 1.5f, 1.5f), false, new Vector3(0f, 0.75f, 0f));
 		Crate.AddComponent<AudioSource>();
 		GibHandler Gibs = Crate.AddComponent<GibHandler>();
 		Gibs.OriginalObject = Make("CrateModel", Crate.transform);
+		Box(Gibs.OriginalObject, new Vector3(1.5f, 1.5f, 1.5f), false, new Vector3(0f, 0.75f, 0f));
 		Gibs.Smoke = Make("Smoke", Crate.transform).AddComponent<ParticleSystem>();
 		GameObject GibTemplate = Make("CrateGibs", Prefabs);
 		GibPhysicsHandler Planks = GibTemplate.AddComponent<GibPhysicsHandler>();
@@ -469,8 +485,8 @@ public static class SceneBuilder
 		// A driven vehicle that keeps to its heading, with an upright sign on its roof.
 		GameObject Driver = Make("HeadingCar", World, new Vector3(-80f, 0f, 0f));
 		Body(Driver, 1200f, false);
-		EVP.VehicleController DriverControl = Driver.AddComponent<EVP.VehicleController>();
-		DriverControl.throttleInput = 0.3f;
+		Driver.AddComponent<EVP.VehicleController>();
+		Driver.AddComponent<CarInput>().Throttle = 0.3f;
 		Refs.Heading = Driver.AddComponent<FollowHeading>();
 		Refs.Heading.heading = 90f;
 		Refs.Upright = Make("RoofSign", Driver.transform, new Vector3(0f, 2f, 0f)).transform;

@@ -44,6 +44,7 @@ namespace UnityEngine
 			Each("Update");
 			Resume(false);
 			Each("LateUpdate");
+			Render();
 			inEndOfFrame = true;
 			Resume(true);
 			inEndOfFrame = false;
@@ -149,6 +150,15 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in behaviours.ToArray())
 				if (b.started && b.enabledFlag && !b.destroyed && b.go.activeInHierarchy)
 					Call(b, message);
+		}
+
+		// The cameras render: image effects on a camera's object get OnRenderImage (no pixels here).
+		static void Render()
+		{
+			foreach (Camera cam in Active<Camera>())
+				foreach (Component c in cam.go.components.ToArray())
+					if (c is MonoBehaviour b && b.started && b.enabledFlag)
+						b.GetType().GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(b, new object[] { null, null });
 		}
 
 		static void RunStarts()

@@ -22,8 +22,10 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		bool playing;
+		float started;
 		public bool isPlaying => playing;
-		public void Play() => playing = true;
+		public float time => Time.time - started; // since the last Play
+		public void Play() { playing = true; started = Time.time; }
 		public void Stop() => playing = false;
 	}
 
