@@ -97,7 +97,7 @@ public class FuelTruckTests : GameTest
 		Assert.Equal(4f, Fuel.RemainingFuel);
 		Assert.DoesNotContain("refill fuel", Run("wait 1"));
 		Fuel.DrainFuel(3.6f);
-		Assert.Contains("Message: You can refill fuel on gas station", Run("wait 1"));
+		Assert.Contains("Message: You can refill fuel on gas station", Run("wait 3"));
 		DrainTo(0f);
 		Run("tap DoRefuel", "wait 3");
 		DrainTo(0.3f);

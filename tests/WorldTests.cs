@@ -57,7 +57,7 @@ public class WorldTests : GameTest
 		Assert.Contains("WaterSplash", Out);
 		Assert.Contains("underwater overlay shown", Out);
 		Assert.DoesNotContain("screen: Loading", Out);
-		Assert.Contains("screen: Loading", Run("wait 0.3", "wait 2"));
+		Assert.Contains("screen: Loading", Run("wait 0.3", "wait 3"));
 		Assert.False(CameraManager.Instance.UnderwaterUIOverlay.activeSelf);
 	}
 
@@ -122,7 +122,10 @@ public class WorldTests : GameTest
 	[Fact]
 	public void SquareAdOnPauseAndVortexRender()
 	{
-		EnterMap();
+		// The level start waits while the interstitial is requested; it never loads.
+		Assert.DoesNotContain("screen: Ingame", Run("tap GoLevelSelect", "tap StartGameMap1", "wait 1.2"));
+		Assert.True(AdMob_Manager.Instance.IntIsLoading && !AdMob_Manager.Instance.IntIsReady);
+		Assert.Contains("screen: Ingame", Run("wait 1.8", "tap SelectJoystickControls"));
 		string Out = Run("tap PauseGame", "wait 0.1", "tap UnPauseGame", "key Escape", "wait 0.1");
 		Assert.Equal(2, Out.Split("banner: 300x250 at (30, 30)").Length - 1);
 		UIWidget Ad = EngineHost.Active<DisplaySquareGoogleBannerSelfPos>().Single().GetComponent<UIWidget>();

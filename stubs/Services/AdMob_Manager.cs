@@ -18,11 +18,22 @@ public class AdMob_Manager : MonoBehaviour
 		Instance = this;
 	}
 
+	// A request stays in flight for RequestSeconds of real time, then fails; none while ads are off
+	public float RequestSeconds = 1f;
+	private float RequestTime;
+
 	public void LoadInterstitial(bool visible, bool force = true)
 	{
 		IntWantedVisible = visible;
-		IntIsLoading = false;
+		IntIsLoading = EnableAdMob;
 		IntIsReady = false;
+		RequestTime = 0f;
+	}
+
+	void Update()
+	{
+		RequestTime += Time.unscaledDeltaTime;
+		if (IntIsLoading && RequestTime >= RequestSeconds) IntIsLoading = false;
 	}
 
 	public void CancelInterstitial()
