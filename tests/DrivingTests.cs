@@ -10,25 +10,6 @@ public class DrivingTests : GameTest
 	float Mph { get { return VehicleManager.Instance.GetSpeed(); } }
 	float Axis(string Name) { return InputManager.Instance.GetAxis(Name); }
 
-	// Drives along the road and brakes so as to stop at Z.
-	void DriveTo(float Z)
-	{
-		Run("hold Accelerator");
-		for (int i = 0; i < 600 && Pos.z + Truck.CarScript.GetSpeed() * Truck.CarScript.GetSpeed() / 10.6f < Z; i++) Run("wait 0.05");
-		Run("hold Break");
-		for (int i = 0; i < 200 && Mph > 0.5f; i++) Run("wait 0.05");
-		Run("release Break");
-	}
-
-	// Hitches the trailer at depot 1 and starts its mission.
-	void TakeMission()
-	{
-		EnterMap();
-		DriveTo(41f);
-		Run("tap ToggleEngine", "tap StartMission", "tap ToggleEngine", "wait 0.5");
-		Assert.NotNull(Truck.CarScript.SelfJoint);
-	}
-
 	[Fact]
 	public void DrivesWithTheButtons()
 	{
@@ -260,6 +241,7 @@ public class DrivingTests : GameTest
 	public void TrafficAtLevelStartShieldsTheHitch()
 	{
 		TakeMission();
+		Run("wait 0.5");
 		Transform Cars = TrafficLaneManager.Instance.transform;
 		Assert.Equal(135, Cars.childCount);
 		Assert.All(Enumerable.Range(0, 135), i => Assert.Equal("AI", Cars.GetChild(i).tag));

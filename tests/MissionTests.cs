@@ -19,34 +19,6 @@ public class MissionTests : GameTest
 		return Run(Commands) + "\n";
 	}
 
-	// Drives ahead and brakes in time to stop with the truck at Z; returns what was shown on the way.
-	string DriveTo(float Z)
-	{
-		string Out = Log("hold Accelerator");
-		while (Pos.z + Truck.CarScript.GetSpeed() * Truck.CarScript.GetSpeed() / 10.6f < Z)
-		{
-			Out += Log("wait 0.05");
-		}
-		Out += Log("release Accelerator", "hold Break");
-		while (Truck.CarScript.GetSpeed() > 0.01f)
-		{
-			Out += Log("wait 0.05");
-		}
-		return Out + Log("release Break");
-	}
-
-	// Into the trailer at depot 1, engine off, the mission started; Weigh, when given, is the trailer's need.
-	string TakeMission(bool? Weigh = null)
-	{
-		EnterMap();
-		string Out = DriveTo(33f) + Log("tap ToggleEngine");
-		if (Weigh != null)
-		{
-			M.tempMissionHandler.IsWeightCheckNeed = Weigh.Value;
-		}
-		return Out + Log("tap StartMission", "tap ToggleEngine");
-	}
-
 	[Fact]
 	public void DrivingIntoATrailerOffersTheMissionThatHitchesIt()
 	{
