@@ -15,11 +15,7 @@ public class BikeSelectUpdater : MonoBehaviour
 
 	void OnEnable()
 	{
-		// Skipped while the scene is still waking up
-		if (VehicleManager.Instance != null)
-		{
-			UpdateScreen();
-		}
+		UpdateScreen();
 	}
 
 	// A truck bought here counts as unlocked once the screen closes

@@ -53,10 +53,7 @@ public class SaveDataManager : MonoBehaviour
 	// Every Awake has run: the trucks bought before unlock now
 	void Start()
 	{
-		if (VehicleManager.Instance != null)
-		{
-			VehicleManager.Instance.LoadPrevBikes();
-		}
+		VehicleManager.Instance.LoadPrevBikes();
 	}
 
 	public void SaveData()

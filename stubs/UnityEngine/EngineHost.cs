@@ -120,7 +120,7 @@ namespace UnityEngine
 				return m;
 			for (Type t = type; m == null && t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
 				foreach (MethodInfo c in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (c.Name == name && c.GetParameters().Length <= 1 && !c.IsGenericMethodDefinition)
+					if (c.Name == name && !c.IsGenericMethodDefinition)
 					{
 						m = c;
 						break;
@@ -128,15 +128,19 @@ namespace UnityEngine
 			return methods[(type, name)] = m;
 		}
 
-		// As in the engine, an exception in a script is logged and the loop goes on.
+		// As in the engine, an exception in a script is logged and the loop goes on. The argument goes first;
+		// further parameters get null (OnRenderImage's textures).
 		static object Call(MonoBehaviour b, string name, object arg = null)
 		{
 			MethodInfo m = Method(b.GetType(), name);
 			if (m == null)
 				return null;
+			object[] args = new object[m.GetParameters().Length];
+			if (args.Length > 0)
+				args[0] = arg;
 			try
 			{
-				return m.Invoke(b, m.GetParameters().Length == 1 ? new[] { arg } : null);
+				return m.Invoke(b, args);
 			}
 			catch (TargetInvocationException e)
 			{
@@ -158,7 +162,7 @@ namespace UnityEngine
 			foreach (Camera cam in Active<Camera>())
 				foreach (Component c in cam.go.components.ToArray())
 					if (c is MonoBehaviour b && b.started && b.enabledFlag)
-						b.GetType().GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(b, new object[] { null, null });
+						Call(b, "OnRenderImage");
 		}
 
 		static void RunStarts()
