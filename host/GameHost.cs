@@ -42,6 +42,13 @@ public class GameHost
 	{
 		string[] Words = Line.Trim().Split(' ', 2);
 		string Arg = Words.Length > 1 ? Words[1].Trim() : "";
+		// Like a touch, a drag or a gear change reaches only a shown control.
+		bool Gear = Words[0] == "gear";
+		if ((Gear || Words[0] == "drag" || Words[0] == "drop") && !(Gear ? Scene.GearBar.gameObject : Scene.Joystick.gameObject).activeInHierarchy)
+		{
+			Output.Add("no visible button " + (Gear ? "Gear" : "Joystick"));
+			return true;
+		}
 		switch (Words[0])
 		{
 			case "tap":
@@ -88,6 +95,14 @@ public class GameHost
 			case "notify":
 			case "open":
 				OneSignal.Deliver(Arg, Words[0] == "open");
+				break;
+			case "background":
+				EngineHost.Broadcast("OnApplicationFocus", false);
+				EngineHost.Broadcast("OnApplicationPause", true);
+				break;
+			case "foreground":
+				EngineHost.Broadcast("OnApplicationPause", false);
+				EngineHost.Broadcast("OnApplicationFocus", true);
 				break;
 			case "wait":
 				int Frames = Mathf.RoundToInt(float.Parse(Arg, CultureInfo.InvariantCulture) * 60f);

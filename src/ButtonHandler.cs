@@ -397,7 +397,15 @@ public class ButtonHandler : MonoBehaviour {
 				break;
 
 			case ButtonType.UnlinkTrailer:
-				VehicleManager.Instance.UnlinkTrailer();
+				// A running mission lives on the trailer, so detaching it ends the mission, which unlinks it.
+				if(MissionManager.Instance.CurrentMission != null)
+				{
+					MissionManager.Instance.AbortMission(true);
+				}
+				else
+				{
+					VehicleManager.Instance.UnlinkTrailer();
+				}
 				IngameMessageManager.Instance.ShowMessage("Trailer detached!", 2f, 0.1f);
 				break;
 

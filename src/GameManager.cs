@@ -243,7 +243,15 @@ public partial class GameManager : MonoBehaviour
 						}
 						else
 						{
-							VehicleManager.Instance.UnlinkTrailer();
+							// As the unlink button: a running mission ends with its trailer.
+							if (MissionManager.Instance.CurrentMission != null)
+							{
+								MissionManager.Instance.AbortMission(true);
+							}
+							else
+							{
+								VehicleManager.Instance.UnlinkTrailer();
+							}
 							IngameMessageManager.Instance.ShowMessage("Trailer detached!", 2.0f, 0.1f, true);
 						}
 					}

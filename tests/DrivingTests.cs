@@ -188,6 +188,30 @@ public class DrivingTests : GameTest
 	}
 
 	[Fact]
+	public void HiddenJoystickAndGearDoNotDrive()
+	{
+		Assert.Equal("no visible button Gear", Run("gear R"));
+		Run("tap GoLevelSelect", "tap StartGameMap1", "wait 3", "tap SelectTiltControls");
+		Assert.Equal("no visible button Joystick", Run("drag 0 50"));
+	}
+
+	[Fact]
+	public void LeavingTheAppSavesProgressAndLetsGoOfTheJoystick()
+	{
+		EnterMap();
+		VehicleManager.Instance.Money = 1234;
+		Run("drag 0 80", "wait 3", "background");
+		float Miles = VehicleManager.Instance.TotalDriveDistance;
+		Run("foreground", "wait 0.5");
+		float Speed = Truck.CarScript.GetSpeed();
+		Run("wait 2");
+		Assert.True(Truck.CarScript.GetSpeed() <= Speed);
+		Start();
+		Assert.Contains("money: 1234", Run("look"));
+		Assert.Contains("Distance: " + Miles.ToString("F2") + " miles", EnterMap());
+	}
+
+	[Fact]
 	public void ProgressIsKeptAfterARestart()
 	{
 		TakeMission();

@@ -153,6 +153,16 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
+	public void ControllerReopensAPopupItClosed()
+	{
+		string Out = Run("controller Gamepad", "key UpArrow", "key Return", "key Return");
+		Assert.Contains("PopupTitle: About", Out);
+		Assert.False(MessagePopupManager.Instance.Container.activeSelf);
+		Run("key Return");
+		Assert.True(MessagePopupManager.Instance.Container.activeSelf);
+	}
+
+	[Fact]
 	public void HandedModeIsToggledAndKept()
 	{
 		Assert.Equal("HandedMode: Switch to right handed mode", Run("tap ToggleHandedMode"));

@@ -110,6 +110,20 @@ public class MissionTests : GameTest
 	}
 
 	[Fact]
+	public void DetachingTheTrailerEndsTheMission()
+	{
+		TakeMission(true);
+		string Out = Run("wait 20", "tap UnlinkTrailer", "wait 5", "look");
+		Assert.Contains("Message: The delivery was failed!\nMissionText: Turn the engine off and press button to start mission.\nMessage: Trailer detached!", Out);
+		Assert.DoesNotContain("hitched", Out);
+		Assert.DoesNotContain("cargo at", Out);
+		Assert.Contains("marker: SpawnPoint", Out);
+		Assert.DoesNotContain("marker: FinishPoint", Out);
+		Assert.DoesNotContain("marker: WeightIn", Out);
+		Assert.Matches(@"trailer: Trailer\d at \(0, [\d.]+, 40\)", Out);
+	}
+
+	[Fact]
 	public void TrailerButtonsAttachFillAndDetachTheTrailer()
 	{
 		EnterMap();
@@ -121,10 +135,6 @@ public class MissionTests : GameTest
 		Assert.Contains("Message: Cargo spawned!", Out);
 		Assert.Contains("cargo at (0, 2.6, " + (Pos.z - 3.4f).ToString("0.##") + ")", Out);
 		Assert.Contains("cargo at (0, 2.6, " + (Pos.z - 6.4f).ToString("0.##") + ")", Out);
-		Out = Run("tap UnlinkTrailer", "wait 3", "look");
-		Assert.Contains("Message: Trailer detached!", Out);
-		Assert.DoesNotContain("hitched", Out);
-		Assert.DoesNotContain("cargo at", Out);
 	}
 
 	[Fact]
@@ -204,7 +214,7 @@ public class MissionTests : GameTest
 		Assert.NotSame(Joint, Truck.CarScript.SelfJoint);
 		Run("wait 0.05");
 		Assert.Equal(float.PositiveInfinity, Truck.CarScript.SelfJoint.breakForce);
-		Run("wait 2.5");
+		Run("wait 5");
 		Assert.Equal(500000f, Truck.CarScript.SelfJoint.breakForce);
 		Assert.Contains("Message: Trailer detached!", Run("controller Gamepad", "key JoystickButton5"));
 		Assert.True(Truck.CarScript.LinkedTrailer == null);

@@ -38,6 +38,8 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool awoken, enableCalled, started;
+		// The frame whose Update, FixedUpdate or LateUpdate loop enabled it: those loops skip it until the next frame.
+		internal int enabledInLoop = -1;
 
 		public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);
 		public void StopCoroutine(IEnumerator routine) => EngineHost.StopCoroutines(this, c => ReferenceEquals(c.root, routine));

@@ -18,7 +18,7 @@ namespace UnityEngine
 		static readonly List<Object> destroyQueue = new List<Object>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
-		static bool inFrame, inEndOfFrame;
+		static bool inFrame, inEndOfFrame, inLoop;
 		const int WaitFrame = 0, WaitScaled = 1, WaitRealtime = 2, WaitEndOfFrame = 3, WaitCoroutine = 4;
 
 		public static void Say(string line) => Report?.Invoke(line);
@@ -84,10 +84,16 @@ namespace UnityEngine
 		// The engine writes PlayerPrefs to disk when the application quits.
 		public static void Quit()
 		{
+			Broadcast("OnApplicationQuit");
+			PlayerPrefs.Save();
+		}
+
+		// An application message (quit, pause, focus) to every active script.
+		public static void Broadcast(string name, object arg = null)
+		{
 			foreach (MonoBehaviour b in behaviours.ToArray())
 				if (!b.destroyed && b.isActiveAndEnabled)
-					Call(b, "OnApplicationQuit");
-			PlayerPrefs.Save();
+					Call(b, name, arg);
 		}
 
 		public static IEnumerable<T> Active<T>() where T : Component
@@ -151,9 +157,11 @@ namespace UnityEngine
 
 		static void Each(string message)
 		{
+			inLoop = true;
 			foreach (MonoBehaviour b in behaviours.ToArray())
-				if (b.started && b.enabledFlag && !b.destroyed && b.go.activeInHierarchy)
+				if (b.started && b.enabledFlag && !b.destroyed && b.go.activeInHierarchy && b.enabledInLoop != Time.frameCount)
 					Call(b, message);
+			inLoop = false;
 		}
 
 		// The cameras render: image effects on a camera's object get OnRenderImage (no pixels here).
@@ -208,6 +216,7 @@ namespace UnityEngine
 		static void Enable(MonoBehaviour b)
 		{
 			b.enableCalled = true;
+			b.enabledInLoop = inLoop ? Time.frameCount : -1;
 			if (!b.started && !startQueue.Contains(b))
 				startQueue.Add(b);
 			Call(b, "OnEnable");
