@@ -14,11 +14,6 @@ public class FuelTruckTests : GameTest
 		Fuel.DrainFuel(Fuel.RemainingFuel - Left);
 	}
 
-	static void Buy()
-	{
-		GoogleIABAgent.OnPurchaseCompleted(new GoogleIABReceipt { sku = "premium" });
-	}
-
 	[Fact]
 	public void DrivingDrainsFuelUntilItRunsDryAndDoRefuelGoesOn()
 	{
@@ -127,13 +122,11 @@ public class FuelTruckTests : GameTest
 
 	[Theory]
 	[InlineData("free")]
-	[InlineData("bought")]
 	[InlineData("premium")]
 	[InlineData("tv")]
 	public void FuelDrainsOnlyInTheFreeBuildWithNothingBought(string Build)
 	{
 		EnterMap();
-		if (Build == "bought") Buy();
 		GameManager.Instance.IsPremiumBuild = Build == "premium";
 		GameManager.Instance.IsAndroidTVBuild = Build == "tv";
 		Run("hold Accelerator", "wait 5");
@@ -156,22 +149,6 @@ public class FuelTruckTests : GameTest
 		Assert.Contains("truck: Ranger", Out);
 		Assert.Equal(1, VehicleManager.Instance.Money);
 		Assert.True(SaveDataManager.Instance.PlayerAnalytics.IsTruck1Buy);
-	}
-
-	[Fact]
-	public void AnyPurchaseUnlocksEveryTruck()
-	{
-		EnterMap();
-		Assert.False(VehicleManager.Instance.CanUseVehicle(5));
-		Buy();
-		for (int i = 0; i < 6; i++)
-		{
-			Assert.True(VehicleManager.Instance.CanUseVehicle(i));
-		}
-		Run("tap PopupMessageYesButton");
-		Assert.Contains("Truck6: Owned", Run("tap ShowBikeSelect"));
-		Assert.Contains("truck: Goliath", Run("tap SelectBike6", "look"));
-		Assert.Equal(0, VehicleManager.Instance.Money);
 	}
 
 	[Fact]

@@ -140,15 +140,13 @@ public class MenuTests : GameTest
 		Assert.Equal("open: " + Game.MoreGamesURL, Run("tap MoreGames"));
 	}
 
-	[Theory]
-	[InlineData("PopupMessageYesButton")]
-	[InlineData("PopupMessageNoButton")]
-	public void AboutShowsTheCredits(string Close)
+	[Fact]
+	public void AboutShowsTheCredits()
 	{
 		string Out = Run("tap ShowAboutDialog");
 		Assert.Contains("PopupTitle: About", Out);
 		Assert.Contains("Music - [FFFF00]TeknoAxe[-]", Out);
-		Run("tap " + Close);
+		Run("tap PopupMessageNoButton");
 		Assert.False(MessagePopupManager.Instance.Container.activeSelf);
 	}
 

@@ -47,14 +47,9 @@ public class MissionTests : GameTest
 	[Fact]
 	public void ADeliveryPaysTheRewardAndBringsNewTrailers()
 	{
-		TakeMission();
+		TakeMission(false);
 		MissionHandler Mission = M.CurrentMission;
 		int Reward = Mission.Reward;
-		if (Mission.IsWeightCheckNeed)
-		{
-			DriveTo(205f);
-			Run("tap ToggleEngine", "tap ToggleEngine");
-		}
 		VehicleManager.Instance.Money = 1600;
 		string Out = DriveTo(Mission.FinishPoint.transform.position.z) + Run("tap ToggleEngine", "wait 12", "look");
 		Assert.Contains("Turn off engine to complete delivery! \nYou’ve been rewarded $" + Reward, Out);
@@ -78,7 +73,7 @@ public class MissionTests : GameTest
 		Assert.True(Truck.CarScript.LinkedTrailer != null);
 		TrafficLaneManager.Instance.DespawnAllTraffic();
 		string Out = Run("gear R", "hold Accelerator", "wait 1", "release Accelerator", "hold Break", "wait 1", "gear D", "release Break", "hold RightTurn", "hold Accelerator", "wait 2.5", "release RightTurn", "wait 1", "release Accelerator", "hold Break", "wait 3", "release Break");
-		while (!Out.Contains("penalty: 10%"))
+		for (int i = 0; i < 200 && !Out.Contains("penalty: 10%"); i++)
 		{
 			Out += Log("wait 0.05");
 		}
@@ -97,7 +92,7 @@ public class MissionTests : GameTest
 		TakeMission(false);
 		TrafficLaneManager.Instance.DespawnAllTraffic();
 		string Out = Log("hold Accelerator");
-		while (Pos.z < 212f)
+		for (int i = 0; i < 600 && Pos.z < 212f; i++)
 		{
 			Out += Log("wait 0.05");
 		}

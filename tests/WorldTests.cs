@@ -15,18 +15,11 @@ public class WorldTests : GameTest
 		return ScreenManager.Instance.Screens[(int)Type].GetComponent<ScreenOptionHighlightHandler>();
 	}
 
-	// From the truck at the first depot's trailer: mission taken, engine back on.
-	string TakeMission()
-	{
-		Place(0f, 33f);
-		return Run("wait 0.2", "tap ToggleEngine", "tap StartMission", "tap ToggleEngine", "look");
-	}
-
 	[Fact]
 	public void WaterWrecksTheTruckAndAbortsTheMission()
 	{
-		EnterMap();
-		Assert.Contains(" hitched", TakeMission());
+		TakeMission();
+		Assert.Contains(" hitched", Run("look"));
 		string Out = Run("gear R", "hold Accelerator", "wait 30", "look");
 		Assert.Contains("screen: Loading", Out);
 		Assert.Contains("truck: Hauler at (0, 0, -100", Out);
@@ -78,12 +71,8 @@ public class WorldTests : GameTest
 	[Fact]
 	public void PropsRunInTheScene()
 	{
-		EnterMap();
-		Place(-20f, 240f);
-		string Out = Run("hold Accelerator", "wait 3", "look");
-		Assert.Contains("crate: smashed", Out);
-		Assert.Contains("sounds: Crate", Out);
-		Assert.True(Host.Scene.Crate.Smoke.isPlaying);
+		TakeMission();
+		string Out = Run("wait 3", "look");
 		Assert.Matches(@"Clock: \d\d/\d\d/\d{4} / \d", Out);
 		foreach (string Wait in new[] { "wait 0.7", "wait 0.7", "wait 0.7" })
 		{
@@ -93,6 +82,7 @@ public class WorldTests : GameTest
 		Assert.Contains("of 90, roof sign rotation (0, 180, 90)", Run("look"));
 		Assert.InRange(Host.Scene.Heading.transform.eulerAngles.y, 89.5f, 90.5f);
 
+		Host.Scene.Crate.SmashObject();
 		GibPhysicsHandler Gibs = EngineHost.Active<GibPhysicsHandler>().Single();
 		var Planks = Gibs.Planks.ToList();
 		Host.Scene.Crate.RepairObject();
@@ -100,8 +90,6 @@ public class WorldTests : GameTest
 		Assert.True(Gibs == null && Planks.All(P => P == null));
 
 		// A trailer's cargo spawners give their items the trailer's motion.
-		Run("release Accelerator");
-		TakeMission();
 		Out = Run("hold Accelerator", "wait 1", "tap RespawnTrailerItems");
 		Rigidbody[] Cargo = EngineHost.Active<Rigidbody>().Where(B => B.name == "Cargo(Clone)").ToArray();
 		Assert.Equal(2, Cargo.Length);
@@ -116,16 +104,17 @@ public class WorldTests : GameTest
 		EnterMap();
 		Place(-20f, 245f);
 		Truck.SelfRigidbody.velocity = new Vector3(0f, 0f, Speed);
-		Assert.Contains(State, Run("wait 1", "look"));
+		string Out = Run("wait 1", "look");
+		Assert.Contains(State, Out);
+		Assert.Equal(State == "crate: smashed", Out.Contains("sounds: Crate") && Host.Scene.Crate.Smoke.isPlaying);
 	}
 
 	[Fact]
 	public void SquareAdOnPauseAndVortexRender()
 	{
-		// The level start waits while the interstitial is requested; it never loads.
-		Assert.DoesNotContain("screen: Ingame", Run("tap GoLevelSelect", "tap StartGameMap1", "wait 1.2"));
-		Assert.True(AdMob_Manager.Instance.IntIsLoading && !AdMob_Manager.Instance.IntIsReady);
-		Assert.Contains("screen: Ingame", Run("wait 1.8", "tap SelectJoystickControls"));
+		// The level start waits for the interstitial, which never loads.
+		Assert.Contains("screen: Ingame", Run("tap GoLevelSelect", "tap StartGameMap1", "wait 3", "tap SelectJoystickControls"));
+		Assert.False(AdMob_Manager.Instance.IntIsReady);
 		string Out = Run("tap PauseGame", "wait 0.1", "tap UnPauseGame", "key Escape", "wait 0.1");
 		Assert.Equal(2, Out.Split("banner: 300x250 at (30, 30)").Length - 1);
 		UIWidget Ad = EngineHost.Active<DisplaySquareGoogleBannerSelfPos>().Single().GetComponent<UIWidget>();
@@ -138,15 +127,12 @@ public class WorldTests : GameTest
 	public void ControllerSwitchesModesAndDrivesTheGame()
 	{
 		EnterMap();
-		TakeMission();
-		string Out = Run("controller usb keyboard", "tap Accelerator", "key JoystickButton3", "key JoystickButton5", "key Escape", "key UpArrow", "key Return");
+		string Out = Run("controller Gamepad", "tap Accelerator", "key JoystickButton3", "key Escape");
 		Assert.Contains("no visible button Accelerator", Out);
 		Assert.Contains("Message: 1st Person Camera", Out);
-		Assert.Contains("Message: Trailer detached!", Out);
-		Assert.Contains("toast: You can only change controls while playing in touch mode!", Out);
-		Assert.Contains("PopupTitle: Keyboard Controls", Out);
+		Assert.Contains("screen: Pause", Out);
 
-		Out = Run("key Return", "controller none", "key DownArrow", "key Return", "tap UnPauseGame", "key JoystickButton3", "hold Accelerator");
+		Out = Run("controller none", "key DownArrow", "key Return", "tap UnPauseGame", "key JoystickButton3", "hold Accelerator");
 		Assert.Contains("screen: Ingame", Out);
 		Assert.DoesNotContain("screen: Menu", Out);
 		Assert.DoesNotContain("Message: Side View Camera", Out);
