@@ -6,13 +6,11 @@ using UnityEngine.Audio;
 
 public class SceneRefs
 {
-	public GameObject Root;
 	public List<UILabel> Labels = new List<UILabel>();
 	public UILabel MessageLabel;
 	public UILabel ClockLabel;
 	public UIScrollBar GearBar;
 	public Joystick_NGUI Joystick;
-	public MinimapManager Minimap;
 	public GibHandler Crate;
 	public Transform Upright;
 	public FollowHeading Heading;
@@ -29,31 +27,6 @@ public class ScreenWatcher : MonoBehaviour
 	private void OnEnable()
 	{
 		Shown(name);
-	}
-}
-
-// NGUI's UIButton with an onClick bound to a method: a touch calls it.
-public class BoundButton : MonoBehaviour
-{
-	public System.Action Click;
-
-	private void OnClick()
-	{
-		Click();
-	}
-}
-
-// EVP's input component for a car without a player: sets its inputs each physics step, before scripts
-// added after it (FollowHeading) add their steering.
-public class CarInput : MonoBehaviour
-{
-	public float Throttle;
-
-	private void FixedUpdate()
-	{
-		EVP.VehicleController Car = GetComponent<EVP.VehicleController>();
-		Car.throttleInput = Throttle;
-		Car.steerInput = 0f;
 	}
 }
 
@@ -164,7 +137,6 @@ public static class SceneBuilder
 		Refs = new SceneRefs();
 		GameObject Root = new GameObject("Scene");
 		Root.SetActive(false);
-		Refs.Root = Root;
 		Prefabs = Make("Prefabs", Root.transform).transform;
 		Prefabs.gameObject.SetActive(false);
 
@@ -325,7 +297,6 @@ public static class SceneBuilder
 		// The minimap listens from the start: depots register their markers before the in-game screen shows.
 		GameObject MinimapObj = Make("Minimap", UI);
 		Minimap = MinimapObj.AddComponent<MinimapManager>();
-		Refs.Minimap = Minimap;
 		GameObject Marker = Make("MinimapMarker", Prefabs);
 		Marker.AddComponent<UISprite>().spriteName = "MotelDot";
 		Minimap.MinimapObjectTemplate = Marker;
@@ -486,7 +457,7 @@ public static class SceneBuilder
 		GameObject Driver = Make("HeadingCar", World, new Vector3(-80f, 0f, 0f));
 		Body(Driver, 1200f, false);
 		Driver.AddComponent<EVP.VehicleController>();
-		Driver.AddComponent<CarInput>().Throttle = 0.3f;
+		Driver.AddComponent<EVP.CarInput>().Throttle = 0.3f;
 		Refs.Heading = Driver.AddComponent<FollowHeading>();
 		Refs.Heading.heading = 90f;
 		Refs.Upright = Make("RoofSign", Driver.transform, new Vector3(0f, 2f, 0f)).transform;

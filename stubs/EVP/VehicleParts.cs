@@ -1,21 +1,14 @@
 // Stand-ins for EVP's VehicleDamage, VehicleAudio, VehicleTireEffects, Wheel, WheelData, TireMarksRenderer and
-// TireParticleEmitter: plain holders; damage and skidding are worked out from the body's collisions and motion.
+// TireParticleEmitter: plain holders; skidding is worked out from the body's motion, damage is not modelled.
+// CarInput stands in for EVP's input component for a car without a player.
 using UnityEngine;
 
 namespace EVP
 {
 	public class VehicleDamage : MonoBehaviour
 	{
-		public float damage;	// sum of the impulses taken since the last repair
-
-		void OnCollisionEnter(Collision collision)
-		{
-			damage += collision.impulse.magnitude;
-		}
-
 		public void Repair()
 		{
-			damage = 0f;
 		}
 	}
 
@@ -62,5 +55,18 @@ namespace EVP
 
 	public class TireParticleEmitter : MonoBehaviour
 	{
+	}
+
+	// Sets the car's inputs each physics step, before scripts added after it (FollowHeading) add their steering.
+	public class CarInput : MonoBehaviour
+	{
+		public float Throttle;
+
+		private void FixedUpdate()
+		{
+			VehicleController Car = GetComponent<VehicleController>();
+			Car.throttleInput = Throttle;
+			Car.steerInput = 0f;
+		}
 	}
 }

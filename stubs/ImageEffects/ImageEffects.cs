@@ -13,13 +13,11 @@ namespace UnityStandardAssets.ImageEffects
 	{
 		public static float LastAngle;
 		public static Vector2 LastCenter;
-		public static Vector2 LastRadius;
 
 		public static void RenderDistortion(Material material, RenderTexture source, RenderTexture destination, float angle, Vector2 center, Vector2 radius)
 		{
 			LastAngle = angle;
 			LastCenter = center;
-			LastRadius = radius;
 		}
 	}
 }

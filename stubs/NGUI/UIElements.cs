@@ -1,4 +1,5 @@
 // Stand-in for NGUI's UILabel, UISprite, UITexture, UIRoot and UIScrollBar: they hold their values; nothing is drawn.
+// BoundButton stands in for a UIButton whose onClick is bound to a method: a touch calls it.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -40,5 +41,15 @@ public class UIScrollBar : MonoBehaviour
 			mValue = v;
 			foreach (Action a in onChange) a();
 		}
+	}
+}
+
+public class BoundButton : MonoBehaviour
+{
+	public Action Click;
+
+	private void OnClick()
+	{
+		Click();
 	}
 }

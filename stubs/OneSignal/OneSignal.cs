@@ -17,7 +17,7 @@ public class OSNotificationOpenedResult
 
 public static class OneSignal
 {
-	public enum OSInFocusDisplayOption { None, InAppAlert, Notification }
+	public enum OSInFocusDisplayOption { None, InAppAlert }
 
 	public delegate void NotificationReceived(OSNotification notification);
 	public delegate void NotificationOpened(OSNotificationOpenedResult result);
@@ -28,7 +28,6 @@ public static class OneSignal
 
 	public class Builder
 	{
-		public string appId;
 		NotificationReceived onReceived;
 		NotificationOpened onOpened;
 
@@ -44,7 +43,7 @@ public static class OneSignal
 
 	public static Builder StartInit(string appId)
 	{
-		return new Builder { appId = appId };
+		return new Builder();
 	}
 
 	// A notification with this title arrives (opened false) or is opened by the user (opened true).

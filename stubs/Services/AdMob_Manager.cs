@@ -11,7 +11,6 @@ public class AdMob_Manager : MonoBehaviour
 	public bool IntIsReady;
 	public bool IntIsLoading;
 	public bool IntWantedVisible;
-	public bool BannerVisible;
 
 	void Awake()
 	{
@@ -51,17 +50,14 @@ public class AdMob_Manager : MonoBehaviour
 	public void LoadBanner(AdSize size, int x, int y, bool visible)
 	{
 		if (!EnableAdMob) return;
-		BannerVisible = visible;
 		EngineHost.Say("banner: " + size.Width + "x" + size.Height + " at (" + x + ", " + y + ")");
 	}
 
 	public void HideBanner(bool overlay)
 	{
-		BannerVisible = false;
 	}
 
 	public void DestroyBanner()
 	{
-		BannerVisible = false;
 	}
 }

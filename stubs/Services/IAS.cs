@@ -48,9 +48,4 @@ public class IAS_Handler : MonoBehaviour
 	{
 		Application.OpenURL(AdUrl);
 	}
-
-	void OnClick()
-	{
-		OnControllerSelect();
-	}
 }

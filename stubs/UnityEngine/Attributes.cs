@@ -1,12 +1,8 @@
-// Stand-in for the Unity engine's script attributes (plain, not the engine): they compile and do nothing,
-// except SerializeField, which Instantiate reads.
+// Stand-in for the Unity engine's script attributes (plain, not the engine): they compile and do nothing.
 using System;
 
 namespace UnityEngine
 {
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
-
 	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
 	public sealed class ContextMenu : Attribute
 	{

@@ -14,7 +14,6 @@ namespace UnityEngine
 		public string tag { get => go.tag; set => go.tag = value; }
 		public bool CompareTag(string t) => go.CompareTag(t);
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
 	}
 
 	public class Behaviour : Component
@@ -42,8 +41,6 @@ namespace UnityEngine
 		internal int enabledInLoop = -1;
 
 		public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);
-		public void StopCoroutine(IEnumerator routine) => EngineHost.StopCoroutines(this, c => ReferenceEquals(c.root, routine));
-		public void StopCoroutine(Coroutine routine) => EngineHost.StopCoroutines(this, c => c == routine);
 		public void StopCoroutine(string methodName) => EngineHost.StopCoroutines(this, c => c.MethodName == methodName);
 		public static void print(object message) => Debug.Log(message);
 	}

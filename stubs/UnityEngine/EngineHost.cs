@@ -23,12 +23,6 @@ namespace UnityEngine
 
 		public static void Say(string line) => Report?.Invoke(line);
 
-		public static void Run(float seconds)
-		{
-			for (int i = Mathf.RoundToInt(seconds * 60); i > 0; i--)
-				Frame();
-		}
-
 		public static void Frame()
 		{
 			Time.BeginFrame(1f / 60f);

@@ -56,21 +56,15 @@ namespace UnityEngine
 			{
 				if (c is Transform)
 					continue;
-				Component n = (Component)Activator.CreateInstance(c.GetType(), true);
-				n.go = dst;
-				dst.components.Add(n);
-				if (n is MonoBehaviour b)
-					behaviours.Add(b);
-				map[c] = n;
 				pairs.Add(c);
-				pairs.Add(n);
+				pairs.Add((Component)(map[c] = AddComponent(dst, c.GetType())));
 			}
 			foreach (Transform child in st.children)
 				CloneTree(child.go, dt, map, pairs).activeFlag = child.go.activeFlag;
 			return dst;
 		}
 
-		// Game scripts: the fields the engine serializes (public or [SerializeField]); the stand-ins' own types: all fields.
+		// Game scripts: the fields the engine serializes (public ones); the stand-ins' own types: all fields.
 		static void CopyFields(object src, object dst, Type type, Dictionary<object, object> map)
 		{
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component)
@@ -79,7 +73,7 @@ namespace UnityEngine
 				bool all = t.Assembly == engine;
 				foreach (FieldInfo f in t.GetFields(Fields))
 				{
-					if (!all && (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || !Serialized(f.FieldType)))
+					if (!all && (f.IsInitOnly || !f.IsPublic || !Serialized(f.FieldType)))
 						continue;
 					f.SetValue(dst, CopyValue(f.GetValue(src), all, map));
 				}

@@ -22,7 +22,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) => EngineHost.Destroy(obj);
 
-		public static T Instantiate<T>(T original) where T : Object => EngineHost.Clone(original, null, null, null);
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => EngineHost.Clone(original, parent, null, null);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
 			EngineHost.Clone(original, null, position, rotation);

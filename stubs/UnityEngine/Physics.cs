@@ -201,7 +201,6 @@ namespace UnityEngine
 					continue;
 				// Slab test; a ray that starts inside a box does not hit it.
 				float near = float.NegativeInfinity, far = float.PositiveInfinity;
-				int axis = -1;
 				for (int i = 0; i < 3; i++)
 				{
 					float o = Axis(origin, i), d = Axis(dir, i), lo = Axis(min, i), hi = Axis(max, i);
@@ -212,20 +211,14 @@ namespace UnityEngine
 						continue;
 					}
 					float t1 = Math.Min((lo - o) / d, (hi - o) / d), t2 = Math.Max((lo - o) / d, (hi - o) / d);
-					if (t1 > near)
-					{
-						near = t1;
-						axis = i;
-					}
+					near = Math.Max(near, t1);
 					far = Math.Min(far, t2);
 				}
-				if (axis < 0 || near < 0f || near > far || near > maxDistance)
+				if (near < 0f || near > far || near > maxDistance)
 					continue;
 				maxDistance = near;
 				found = true;
-				float[] n = new float[3];
-				n[axis] = -Math.Sign(Axis(dir, axis));
-				hitInfo = new RaycastHit { point = origin + dir * near, normal = new Vector3(n[0], n[1], n[2]), distance = near, collider = c };
+				hitInfo = new RaycastHit { point = origin + dir * near };
 			}
 			return found;
 		}
