@@ -84,13 +84,14 @@ public class ButtonHandler : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The held state is recorded for every event type. Only OnPress buttons act here, and only on
-	/// the down edge, so the release does not fire the action a second time.
+	/// The held state is recorded for every event type. OnPress buttons act on the down edge only,
+	/// so the release does not fire the action a second time; OnRelease buttons act on the up edge.
 	/// </summary>
 	private void OnPress(bool IsDown) {
 		this.IsPressDown = IsDown;
 
 		if (this.ButtonEventType == ButtonHandler.EventType.OnPress && IsDown) this.CallEvent();
+		else if (this.ButtonEventType == ButtonHandler.EventType.OnRelease && !IsDown) this.CallEvent();
 	}
 
 	private void OnDoubleClick() {

@@ -447,13 +447,14 @@ public class CameraManager : MonoBehaviour
 
     public void SetCameraAngle(int AngleID, bool IsUserSet = false)
     {
+        CameraAngle = AngleID;
         // Wraps out-of-range angles to 0, so NextCameraAngle cycles 4 to 5 and back to 0.
         if(CameraAngle < 0 || CameraAngle >= 5)
         {
             CameraAngle = 0;
         }
 
-        bool TrailerAttached = false;
+        bool TrailerAttached = VehicleManager.Instance.IsTrailerAttached;
         CameraMode CurrentMode = CurrentCameraMode;
 
         switch (CurrentMode)

@@ -133,7 +133,7 @@ public class MinimapManager:MonoBehaviour
 	public void ClearMinimapObjects()
 	{
         for (int i=0; i<MinimapData.Count; i++) {
-			RemoveMinimapObject(i);
+			RemoveMinimapObject(MinimapData[i].MinimapObjectID);
 		}
 		MinimapData.Clear();
 	}

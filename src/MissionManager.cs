@@ -198,7 +198,7 @@ public class MissionManager : MonoBehaviour
             ShowDepotPoints(true);
             ShowWeightInPoints(false);
             penalty = 0;
-            StopCoroutine("ShowMessageWithDelay");
+            StopAllCoroutines();
             MinimapManager.Instance.ScaleNeed = true;
 		}
 	}

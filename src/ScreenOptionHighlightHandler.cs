@@ -5,6 +5,7 @@ public class ScreenOptionHighlightHandler : MonoBehaviour
 {
     // Private Variables
     int SelectedID = 0;
+    int SelectionStep = 1; // Way Of The Last Move, Up +1, Down -1
     bool IsSetup = false;
 
     // Public Variables (Editing)
@@ -93,6 +94,7 @@ public class ScreenOptionHighlightHandler : MonoBehaviour
 
             if (vertical > 0) // Up
             {
+                SelectionStep = 1;
                 SelectedID++;
                 if (SelectedID > Buttons.Count - 1)
                     SelectedID = 0;
@@ -101,6 +103,7 @@ public class ScreenOptionHighlightHandler : MonoBehaviour
             }
             else if (vertical < 0) // Down
             {
+                SelectionStep = -1;
                 SelectedID--;
                 if (SelectedID < 0)
                     SelectedID = Buttons.Count - 1;
@@ -140,9 +143,9 @@ public class ScreenOptionHighlightHandler : MonoBehaviour
         // Skip Buttons With No Implementation If Is Android TV
         if(SelectedID >= 0 && GameManager.Instance.IsAndroidTVBuild)
         {
-            // On Android TV an ad slot with no loaded texture is skipped forward; the loop
-            // continues from the new index, so consecutive empty slots are passed in one sweep,
-            // even after a downward move.
+            // On Android TV an ad slot with no loaded texture is skipped the way the selection last
+            // moved; the loop continues from the new index, so after an upward move consecutive
+            // empty slots are passed in one sweep.
             for(int i = 0; i < Buttons.Count; i++)
             {
                 if(i == SelectedID)
@@ -156,9 +159,11 @@ public class ScreenOptionHighlightHandler : MonoBehaviour
                         int PreviousSelectedID = SelectedID;
 
                         // Move To The Next
-                        SelectedID++;
+                        SelectedID += SelectionStep;
                         if (SelectedID > Buttons.Count - 1)
                             SelectedID = 0;
+                        else if (SelectedID < 0)
+                            SelectedID = Buttons.Count - 1;
 
                         // Check if Back Around To Self
                         if(SelectedID == PreviousSelectedID)

@@ -190,8 +190,8 @@ public class VehicleManager : MonoBehaviour {
     }
 
     public void SetTrailerRepairButton(bool Active) {
-        RepairTrailerButton.SetActive(false);
-        UnlinkTrailerButton.SetActive(false);
+        RepairTrailerButton.SetActive(Active);
+        UnlinkTrailerButton.SetActive(Active);
     }
 
     public void UpdateSpeedLabel(int Speed) {

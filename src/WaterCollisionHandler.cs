@@ -26,12 +26,15 @@ public class WaterCollisionHandler : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// While the body is inside a WaterExcept zone, Water triggers are ignored. OnTriggerStay
-	/// repeats the entry handling, so the speed cap holds for the whole contact.
+	/// While the body is inside a WaterExcept zone, Water triggers are ignored, and entering one
+	/// counts as leaving the water. OnTriggerStay repeats the entry handling, so the speed cap holds
+	/// for the whole contact.
 	/// </summary>
 	private void OnTriggerEnter(Collider HitCollider) {
-		if (HitCollider.CompareTag("WaterExcept"))
+		if (HitCollider.CompareTag("WaterExcept")) {
 			this.IsWaterIgnored = true;
+			this.OnWaterCollisionExit();
+		}
 
 		if (HitCollider.CompareTag("Water") && !this.IsWaterIgnored) this.OnWaterCollisionEnter(HitCollider.name);
 	}
@@ -51,11 +54,12 @@ public class WaterCollisionHandler : MonoBehaviour {
 	}
 
 	public void OnWaterCollisionEnter(string DebugObjName = "") {
+		// The splash plays once a contact, not on every step of it.
+		if (!this.IsTouchingWater) SoundManager.Instance.PlaySound(SoundManager.SoundList.WaterSplash);
 		this.IsTouchingWater = true;
 
 		// Caps the speed at 5 units per second and keeps the direction.
 		this.SelfRigidbody.velocity = Vector3.ClampMagnitude(this.SelfRigidbody.velocity, 5.0f);
-		SoundManager.Instance.PlaySound(SoundManager.SoundList.WaterSplash);
 	}
 
 	/// <summary>

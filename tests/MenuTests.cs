@@ -138,6 +138,10 @@ public class MenuTests : GameTest
 	public void MoreGamesOpensTheLink()
 	{
 		Assert.Equal("open: " + Game.MoreGamesURL, Run("tap MoreGames"));
+		// A button set to act on release acts when let go.
+		EngineHost.Active<ButtonHandler>().First(B => B.ButtonActionType == ButtonHandler.ButtonType.MoreGames).ButtonEventType = ButtonHandler.EventType.OnRelease;
+		Assert.Equal("", Run("hold MoreGames"));
+		Assert.Equal("open: " + Game.MoreGamesURL, Run("release MoreGames"));
 	}
 
 	[Fact]

@@ -55,10 +55,14 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
-	public void HydroLockTakesHalfASecondAndResetsOnLeaving()
+	public void HydroLockTakesHalfASecondAndResetsOnLeavingOrOnTheBridge()
 	{
 		EnterMap();
 		Transform T = Truck.Container.transform;
+		T.position = new Vector3(0f, 0f, -158f);
+		Assert.DoesNotContain("screen: Loading", Run("wait 0.4"));
+		T.position = new Vector3(-25f, 0f, -158f);
+		Assert.DoesNotContain("screen: Loading", Run("wait 1"));
 		T.position = new Vector3(0f, 0f, -158f);
 		Assert.DoesNotContain("screen: Loading", Run("wait 0.4"));
 		T.position = new Vector3(0f, 0f, -150f);
@@ -167,7 +171,12 @@ public class WorldTests : GameTest
 	public void AndroidTvSkipsEmptyTiles()
 	{
 		GameManager.Instance.IsAndroidTVBuild = true;
+		// Each way, the empty tile is passed in the way of the move: down onto the premium button, up
+		// round to the first button.
 		string Out = Run("controller Gamepad", "key DownArrow", "key Return");
+		Assert.Contains("analytics: Purchases | Cancelled", Out);
+		Assert.DoesNotContain("open: ", Out);
+		Out = Run("key Return", "key UpArrow", "key Return");
 		Assert.Contains("screen: LevelSelect", Out);
 		Assert.DoesNotContain("open: ", Out);
 		Out = Run("key DownArrow", "key Return", "key DownArrow", "key Return");

@@ -41,7 +41,9 @@ namespace UnityEngine
 		internal int enabledInLoop = -1;
 
 		public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);
-		public void StopCoroutine(string methodName) => EngineHost.StopCoroutines(this, c => c.MethodName == methodName);
+		// As in the engine, a name stops only coroutines started by that name, and this game starts none so.
+		public void StopCoroutine(string methodName) { }
+		public void StopAllCoroutines() => EngineHost.StopCoroutines(this, c => true);
 		public static void print(object message) => Debug.Log(message);
 	}
 
@@ -50,23 +52,11 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal IEnumerator root;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal int wait, frame;
 		internal double until;
 		internal bool done;
 		internal List<Coroutine> waiters;
-
-		// The iterator class of "IEnumerator Name()" is named "<Name>d__N".
-		internal string MethodName
-		{
-			get
-			{
-				string n = root.GetType().Name;
-				int a = n.IndexOf('<'), b = n.IndexOf('>');
-				return a >= 0 && b > a ? n.Substring(a + 1, b - a - 1) : n;
-			}
-		}
 	}
 
 	public sealed class WaitForSeconds : YieldInstruction

@@ -344,7 +344,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the game object '" + b.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { owner = b, root = routine };
+			Coroutine c = new Coroutine { owner = b };
 			c.stack.Push(routine);
 			coroutines.Add(c);
 			Step(c);
