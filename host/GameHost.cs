@@ -211,7 +211,7 @@ public class GameHost
 		}
 		foreach (GameObject T in MissionManager.Instance.MissionTrailers.Where(T => T != null && T.activeInHierarchy))
 		{
-			bool Hitched = Truck.TrailerContainer == T && Truck.CarScript.SelfJoint != null;
+			bool Hitched = Truck.CarScript.SelfJoint != null && Truck.CarScript.SelfJoint.connectedBody == T.GetComponent<Rigidbody>();
 			Output.Add("trailer: " + T.name.Replace("(Clone)", "") + " at " + F(T.transform.position) + (Hitched ? " hitched" : ""));
 		}
 		foreach (Rigidbody C in EngineHost.Active<Rigidbody>().Where(C => C.name == "Cargo(Clone)"))

@@ -163,6 +163,7 @@ public class MissionManager : MonoBehaviour
         IngameMessageManager.Instance.ShowMessage("The delivery was complete!", 2f, 0.3f);
 	    VehicleManager.Instance.UnlinkTrailer();
 		CanTakeMission = true;
+		IsMissionTake = false;
 	    CanCompleteMission = false;
         CurrentMission.FinishPoint.SetActive(false);
         // The spawn point must lose its trailer before GenerateMissions, so that point receives a
@@ -191,6 +192,7 @@ public class MissionManager : MonoBehaviour
 				VehicleManager.Instance.UnlinkTrailer();
 			}
 			CanTakeMission = true;
+			IsMissionTake = false;
 			CurrentMission.FinishPoint.SetActive(false);
             CurrentMission.SetNullTrailerOnSP();
             CurrentMission = null;

@@ -165,5 +165,9 @@ public class FuelTruckTests : GameTest
 		Assert.Same(Trailer, Truck.CarScript.LinkedTrailer);
 		Assert.Contains(Trailer.name.Replace("(Clone)", "") + " at ", Out);
 		Assert.Contains(" hitched", Out);
+		// Once the mission has ended, a truck change in a depot's new trailer leaves it there.
+		Out = Run("tap UnlinkTrailer", "wait 1", "tap ShowBikeSelect", "tap SelectBike1", "wait 1", "look");
+		Assert.Contains("truck: Hauler", Out);
+		Assert.DoesNotContain(" hitched", Out);
 	}
 }
