@@ -275,7 +275,7 @@ public class CameraManager : MonoBehaviour
             LastTargetAngle  = Mathf.Atan2(LastVelocity.x, LastVelocity.z) * Mathf.Rad2Deg;
         }
 
-        bool AttachedTraielr = VehicleManager.Instance.IsTrailerAttached;
+        bool TrailerAttached = VehicleManager.Instance.IsTrailerAttached;
 
         float wantedHeight = target.position.y + targetOffset.y;
         float wantedHeightAdjustment = 0;
@@ -283,7 +283,7 @@ public class CameraManager : MonoBehaviour
         switch(CameraAngle)
         {
             case 0:
-                wantedHeightAdjustment = AttachedTraielr ? 11f : 5f;
+                wantedHeightAdjustment = TrailerAttached ? 11f : 5f;
                 break;
             case 2:
                 wantedHeightAdjustment = 6.5f;
@@ -318,22 +318,22 @@ public class CameraManager : MonoBehaviour
         switch (VehicleManager.Instance.ActiveVehicleId)
         {
             case 0:
-                wantedDistance = AttachedTraielr ? 22f : 9f;
+                wantedDistance = TrailerAttached ? 22f : 9f;
                 break;
             case 1:
-                wantedDistance = AttachedTraielr ? 22f : 9f;
+                wantedDistance = TrailerAttached ? 22f : 9f;
                 break;
             case 2:
-                wantedDistance = AttachedTraielr ? 26f : 9.5f;
+                wantedDistance = TrailerAttached ? 26f : 9.5f;
                 break;
             case 3:
-                wantedDistance = AttachedTraielr ? 26f : 9.5f;
+                wantedDistance = TrailerAttached ? 26f : 9.5f;
                 break;
             case 4:
-                wantedDistance = AttachedTraielr ? 26f : 9f;
+                wantedDistance = TrailerAttached ? 26f : 9f;
                 break;
             case 5:
-                wantedDistance = AttachedTraielr ? 25f : 9f;
+                wantedDistance = TrailerAttached ? 25f : 9f;
                 break;
         }
 

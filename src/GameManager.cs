@@ -175,14 +175,14 @@ public partial class GameManager : MonoBehaviour
 	{
 		IsRightHandedMode = WantRightHandedMode;
 		
-		foreach (GameObject KVP in RightHandedObjects)
+		foreach (GameObject HandedObject in RightHandedObjects)
 		{
-			KVP.SetActive(IsRightHandedMode);
+			HandedObject.SetActive(IsRightHandedMode);
 		}
 
-		foreach (GameObject KVP in LeftHandedObjects)
+		foreach (GameObject HandedObject in LeftHandedObjects)
 		{
-			KVP.SetActive(!IsRightHandedMode);
+			HandedObject.SetActive(!IsRightHandedMode);
 		}
 		
 		HandedModeLabel.text = "Switch to " + (IsRightHandedMode ? "left" : "right") + " handed mode";
@@ -265,9 +265,9 @@ public partial class GameManager : MonoBehaviour
 	{
 		ActiveMapID = MapID;
 
-		foreach(GameObject KVP in MapObjects)
+		foreach(GameObject MapObject in MapObjects)
 		{
-			KVP.SetActive(false);
+			MapObject.SetActive(false);
 		}
 
 		MapObjects[MapID].SetActive(true);
@@ -632,14 +632,14 @@ public partial class GameManager : MonoBehaviour
 		int NearestSpawn = 0;
 		float DistanceToNearestSpawn = Mathf.Infinity;
 
-		Vector3 V = VehicleManager.Instance.GetActiveVehicle().Container.transform.localPosition;
+		Vector3 VehiclePosition = VehicleManager.Instance.GetActiveVehicle().Container.transform.localPosition;
 		
 		Debug.Log(VehicleManager.Instance.GetActiveVehicle().Container.name);
-		Debug.Log(V.x + " " + V.y + " " + V.z);
+		Debug.Log(VehiclePosition.x + " " + VehiclePosition.y + " " + VehiclePosition.z);
 
 		for (int i = 0; i < SpawnPositions.Count; i++)
 		{
-            float Distance = Vector3.Distance(V, SpawnPositions[i].localPosition);
+            float Distance = Vector3.Distance(VehiclePosition, SpawnPositions[i].localPosition);
 			if (Distance < DistanceToNearestSpawn)
 			{
 				NearestSpawn = i;
@@ -686,9 +686,9 @@ public partial class GameManager : MonoBehaviour
 		{
 			if (ControllerInputToggleObjects[2].activeSelf != TouchModeFirstObjRef)
 			{
-				foreach (GameObject KVP in ControllerInputToggleObjects)
+				foreach (GameObject ToggleObject in ControllerInputToggleObjects)
 				{
-					KVP.SetActive(true);
+					ToggleObject.SetActive(true);
 				}
 
 				SetControlMethod(SaveDataManager.Instance.PlayerSettings.ControlMethod);
@@ -702,9 +702,9 @@ public partial class GameManager : MonoBehaviour
 		{
 			if (ControllerInputToggleObjects[2].activeSelf == TouchModeFirstObjRef)
 			{
-				foreach (GameObject KVP in ControllerInputToggleObjects)
+				foreach (GameObject ToggleObject in ControllerInputToggleObjects)
 				{
-					KVP.SetActive(false);
+					ToggleObject.SetActive(false);
 				}
 			}
 		}

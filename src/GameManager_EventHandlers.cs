@@ -5,7 +5,7 @@ public partial class GameManager : MonoBehaviour
 	public void UnlockPremFeatures()
 	{
 		DisableAds();
-		HideIfPremium.Instance.RefresAll();
+		HideIfPremium.Instance.RefreshAll();
 		
 		if(BikeSelectUpdater.Instance != null && BikeSelectUpdater.Instance.isActiveAndEnabled)
 		{

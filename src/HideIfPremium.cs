@@ -18,7 +18,7 @@ public class HideIfPremium : MonoBehaviour
 		Refresh();
 	}
 
-	public void RefresAll()
+	public void RefreshAll()
 	{
 		All.RemoveAll(Item => Item == null);
 

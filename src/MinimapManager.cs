@@ -51,10 +51,9 @@ public class MinimapManager:MonoBehaviour
 	}
     
 	/// <summary>
-	/// Despite the name, this takes a global ID and returns the list index of its entry, or -1 if
-	/// there is none.
+	/// Takes a global ID and returns the list index of its entry, or -1 if there is none.
 	/// </summary>
-	public int GetMinimapObjectID(int MinimapObjectID)
+	public int GetMinimapDataIndex(int MinimapObjectID)
 	{
 		for(int i = 0; i<MinimapData.Count; i++)
 		{
@@ -72,7 +71,7 @@ public class MinimapManager:MonoBehaviour
 	/// </summary>
 	public void SetMinimapObject(int MinimapObjectID, MinimapObjectHandler MinimapObjectHandler, MinimapObjectHandler.MinimapObjectType MinimapObjectType)
 	{
-		int id = GetMinimapObjectID(MinimapObjectID);
+		int index = GetMinimapDataIndex(MinimapObjectID);
         // Any type without a case, including the default branch, keeps the start-point color.
         Color color = StartMissionPointColor;
 		switch(MinimapObjectType)
@@ -96,20 +95,20 @@ public class MinimapManager:MonoBehaviour
 		        break;
 		}
 
-        if (id >= 0)
+        if (index >= 0)
 		{
-			MinimapData[id].MinimapObjectActive = true;
-			MinimapData[id].MinimapObject.SetActive(true);
-		    MinimapData[id].Color = color;
-		    MinimapData[id].ObjectType = MinimapObjectType;
+			MinimapData[index].MinimapObjectActive = true;
+			MinimapData[index].MinimapObject.SetActive(true);
+		    MinimapData[index].Color = color;
+		    MinimapData[index].ObjectType = MinimapObjectType;
         }
 		else
 		{
 			GameObject MinimapObject = NGUITools.AddChild(this.gameObject, MinimapObjectTemplate);
 			MinimapData.Add(new StoredMinimapObjectData(MinimapObjectID, MinimapObjectHandler, MinimapObject, MinimapObjectType));
 			// The entry was just appended and no earlier entry had this ID, so this finds it.
-			id = GetMinimapObjectID(MinimapObjectID);
-            MinimapData[id].Color = color;
+			index = GetMinimapDataIndex(MinimapObjectID);
+            MinimapData[index].Color = color;
         }
 	}
     
@@ -119,11 +118,11 @@ public class MinimapManager:MonoBehaviour
 	/// </summary>
 	public void RemoveMinimapObject(int MinimapObjectID)
 	{
-		int id = GetMinimapObjectID(MinimapObjectID);
-		if(id >= 0)
+		int index = GetMinimapDataIndex(MinimapObjectID);
+		if(index >= 0)
 		{
-            SetMinimapObjectStateAtPos(false, id);
-			MinimapData[id].MinimapObjectActive = false;
+            SetMinimapObjectStateAtPos(false, index);
+			MinimapData[index].MinimapObjectActive = false;
 		}
 	}
     
@@ -140,21 +139,18 @@ public class MinimapManager:MonoBehaviour
     
 	private void SetMinimapObjectState(bool Active, int ID)
 	{
-		SetMinimapObjectStateAtPos(Active, GetMinimapObjectID(ID));
+		SetMinimapObjectStateAtPos(Active, GetMinimapDataIndex(ID));
 	}
     
-	/// <summary>
-	/// ID is a list index here, not a global ID.
-	/// </summary>
-	private void SetMinimapObjectStateAtPos(bool Active, int ID)
+	private void SetMinimapObjectStateAtPos(bool Active, int Index)
 	{
-		if(MinimapData.Count > ID)
+		if(MinimapData.Count > Index)
 		{
-			if(MinimapData[ID].MinimapObject != null)
+			if(MinimapData[Index].MinimapObject != null)
 			{
-				MinimapData[ID].MinimapObject.SetActive(Active);
+				MinimapData[Index].MinimapObject.SetActive(Active);
 			}
-			MinimapData[ID].MinimapObjectActive = Active;
+			MinimapData[Index].MinimapObjectActive = Active;
 		}
 	}
 

@@ -30,8 +30,8 @@ public class MissionManager : MonoBehaviour
     
     public GameObject WeightTask;
     public GameObject MissionDialog;
-	private int penalty = 100;  // reward +-
-    private float LastTimePenaltie;
+	private int RewardPercent = 100;  // reward +-
+    private float LastPenaltyTime;
 
     void Awake()
 	{
@@ -94,10 +94,10 @@ public class MissionManager : MonoBehaviour
 
         // Keeps rim markers full size during the mission.
         MinimapManager.Instance.ScaleNeed = false;
-        // penalty is the percentage of the reward kept. It resets to 100 here and is 0 between
+        // RewardPercent is the percentage of the reward kept. It resets to 100 here and is 0 between
         // missions.
-        penalty = 100;
-        LastTimePenaltie = Time.time;
+        RewardPercent = 100;
+        LastPenaltyTime = Time.time;
     }
 
     private void ShowWeightInPoints(bool Show = true)
@@ -153,7 +153,7 @@ public class MissionManager : MonoBehaviour
     /// </summary>
     public int GetReward()
     {
-        return CurrentMission.Reward * penalty / 100 / 10 * 10;
+        return CurrentMission.Reward * RewardPercent / 100 / 10 * 10;
     }
 
 	public void CompleteMission()
@@ -173,8 +173,8 @@ public class MissionManager : MonoBehaviour
         ShowDepotPoints(true);
         GenerateMissions();
         ShowWeightInPoints(false);
-        penalty = 0;
-        VehicleManager.Instance.CheckNewHehicleUnlocked();
+        RewardPercent = 0;
+        VehicleManager.Instance.CheckNewVehicleUnlocked();
         MinimapManager.Instance.ScaleNeed = true;
     }
     
@@ -199,7 +199,7 @@ public class MissionManager : MonoBehaviour
 			GenerateMissions();
             ShowDepotPoints(true);
             ShowWeightInPoints(false);
-            penalty = 0;
+            RewardPercent = 0;
             StopAllCoroutines();
             MinimapManager.Instance.ScaleNeed = true;
 		}
@@ -293,11 +293,11 @@ public class MissionManager : MonoBehaviour
     /// </summary>
     internal void AddPenalty()
     {
-        if ((penalty > 35) && ((Time.time - LastTimePenaltie) > 6))
+        if ((RewardPercent > 35) && ((Time.time - LastPenaltyTime) > 6))
         {
-            penalty -= 5;
-            IngameMessageManager.Instance.ShowMessage("The delivery was corrupted! penalty: " + (100-penalty) + "%", 2f, 0.2f);
-            LastTimePenaltie = Time.time;
+            RewardPercent -= 5;
+            IngameMessageManager.Instance.ShowMessage("The delivery was corrupted! penalty: " + (100-RewardPercent) + "%", 2f, 0.2f);
+            LastPenaltyTime = Time.time;
         }
     }
 

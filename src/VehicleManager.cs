@@ -316,7 +316,7 @@ public class VehicleManager : MonoBehaviour {
     /// Needs strictly more money than the price, as BuyBike does. Shows one message for each
     /// affordable locked truck.
     /// </summary>
-    internal void CheckNewHehicleUnlocked() {
+    internal void CheckNewVehicleUnlocked() {
         for (int i=0; i < Vehicles.Count; i++) {
             if (!Vehicles[i].IsUnlocked && Money > Vehicles[i].MoneyNeedToBuy) {
                 IngameMessageManager.Instance.ShowMessage("You can buy new truck!\n" + Vehicles[i].BikeName, 5.0f, 0.6f, true);
