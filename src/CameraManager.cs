@@ -144,9 +144,7 @@ public class CameraManager : MonoBehaviour
 
     void FixedUpdate()
     {
-        CameraMode CurrentMode = CurrentCameraMode;
-
-        switch (CurrentMode)
+        switch (CurrentCameraMode)
         {
             case CameraMode.Ingame:
                 switch (CameraAngle)
@@ -455,9 +453,8 @@ public class CameraManager : MonoBehaviour
         }
 
         bool TrailerAttached = VehicleManager.Instance.IsTrailerAttached;
-        CameraMode CurrentMode = CurrentCameraMode;
 
-        switch (CurrentMode)
+        switch (CurrentCameraMode)
         {
             case CameraMode.Ingame:
                 switch (CameraAngle)

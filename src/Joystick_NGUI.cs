@@ -74,7 +74,7 @@ public class Joystick_NGUI : MonoBehaviour {
 		// through.
 		if (this.isStalled)
 			Position = new Vector2(Position.x,
-				Position.y / this.MoveDistance <= 0.0f ? 0.0f * this.MoveDistance : Position.y);
+				Position.y / this.MoveDistance <= 0.0f ? 0.0f : Position.y);
 
 		// Each axis is clamped to the matching component of a MoveDistance-long vector in the
 		// drag's direction, which keeps the knob on a circle. For example, with MoveDistance 50,

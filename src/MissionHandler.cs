@@ -20,7 +20,7 @@ public class MissionHandler:MonoBehaviour
 		// Range with ints excludes the top, so the reward is 500 to 1100 in steps of 100.
 		Reward = UnityEngine.Random.Range(5,12)*100;
 	    // Values 0 to 6 out of 0 to 9, so about 70% of missions need weighing.
-	    IsWeightCheckNeed = UnityEngine.Random.RandomRange(0, 10) < 7 ? true : false;
+	    IsWeightCheckNeed = UnityEngine.Random.RandomRange(0, 10) < 7;
 		MissionManager.Instance.MissionTrailers.Add(this.gameObject);
 	}
 

@@ -721,8 +721,7 @@ public class VehicleManager : MonoBehaviour {
         }
 
         if (Vehicle.TrailerContainer != null && Vehicle.TrailerControl) {
-            TrailerController trailerControl = Vehicle.TrailerControl;
-            trailerControl.CleanupTrailerItems();
+            Vehicle.TrailerControl.CleanupTrailerItems();
         }
     }
 
