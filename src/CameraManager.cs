@@ -310,7 +310,7 @@ public class CameraManager : MonoBehaviour
         currentRotationAngle = Mathf.LerpAngle(currentRotationAngle, LastTargetAngle, 3 * Time.unscaledDeltaTime);
       
         Quaternion currentRotation = Quaternion.Euler(0, currentRotationAngle, 0);
-        Vector3 positionToType = target.position;
+        Vector3 wantedPosition = target.position;
         float wantedDistance = 20;
 
         switch (VehicleManager.Instance.ActiveVehicleId)
@@ -347,29 +347,29 @@ public class CameraManager : MonoBehaviour
         switch (CameraAngle)
         {
             case 0:
-                    positionToType -= (currentRotation * (Vector3.forward * wantedDistance));
+                    wantedPosition -= (currentRotation * (Vector3.forward * wantedDistance));
                 break;
             case 2:
                 // The side view offsets from the vehicle model's own axes rather than the smoothed
                 // heading, so it turns rigidly with the vehicle.
                 Transform model = VehicleManager.Instance.GetActiveVehicle().Camera3rdPersonTransform.transform;
 
-                positionToType += (-model.right * 4.5f) + (-model.forward * 6.5f);
+                wantedPosition += (-model.right * 4.5f) + (-model.forward * 6.5f);
 
                 break;
             case 3:
-                positionToType -= (currentRotation * (Vector3.forward * 15));
+                wantedPosition -= (currentRotation * (Vector3.forward * 15));
                 break;
             case 4:
-                positionToType -= (currentRotation * (Vector3.forward * 15));
+                wantedPosition -= (currentRotation * (Vector3.forward * 15));
                 break;
         }
  
-        positionToType.y = wantedHeight;
+        wantedPosition.y = wantedHeight;
         // LookChangePercent stays in -1..0.3, so this shifts the height by -3 to +0.9 units.
-        positionToType.y += LookChangePercent * 3.0f;
+        wantedPosition.y += LookChangePercent * 3.0f;
 
-        self.position     = Vector3.Lerp(self.position, positionToType, LerpValue);
+        self.position     = Vector3.Lerp(self.position, wantedPosition, LerpValue);
 
         // The side view aims lower (0.75 instead of 1.5), matching its closer offset.
         Quaternion currentLookRotation = Quaternion.LookRotation((target.position + targetOffset + (Vector3.up * (CameraAngle == 2 ? 0.75f:1.5f))) - self.position);

@@ -58,8 +58,6 @@ public class DisplaySquareGoogleBannerSelfPos : MonoBehaviour {
 		Bounds SelfBounds = NGUIMath.CalculateAbsoluteWidgetBounds(this.SelfWidget.transform);
 		Vector3 ScreenPoint = SelfUICamera.WorldToScreenPoint(
 			new Vector3(SelfBounds.min.x, SelfBounds.max.y, 0f));
-		Vector3 RemainingScreenPoint =
-			SelfUICamera.WorldToScreenPoint(SelfBounds.min);
 
 		// Converts the widget's top-left corner from pixels to dp measured from the top of the
 		// screen. For example, a top edge at y=1800 on a 1920-pixel screen at 320 dpi gives yPos
